@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class FormatXml : UnityEngine.MonoBehaviour
+{
+    public bool notImplementedYet = true;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TranslationInfo : MonoBehaviour
+{
+	public string key = string.Empty;
+	public bool ignore;
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Translation;
+
+public class UguiAutoTranslation : MonoBehaviour
+{
+	public bool recursive = true;
+	public bool includeInactive = true;
+
+	void Start ()
+	{
+		TranslationEngine.Instance.AutoTranslateUgui(gameObject, recursive, includeInactive);
+	}
+	
+	/// <summary>
+	/// Call this again to translate objects added after Start, which runs only once.
+	/// </summary>
+	public void Reload()
+	{
+		TranslationEngine.Instance.AutoTranslateUgui(gameObject, recursive, includeInactive);
+	}
+}
