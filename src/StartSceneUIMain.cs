@@ -9,7 +9,6 @@ using MiniWindows;
 using SettingsUI;
 using System;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -230,6 +230,12 @@ namespace ADS
         /// States passed to the callback: 0 rewarded, 1 closed, 2 failed to load.
         /// </summary>
         public delegate void RewardedDelegate(int state);
+        public enum RewardedState
+        {
+            Rewarded = 0,
+            Closed = 1,
+            Failed = 2
+        }
         public static void ShowRewarded(RewardedDelegate del)
         {
             RequestRewardedVideo(true, del);

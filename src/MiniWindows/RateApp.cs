@@ -1,5 +1,4 @@
 using Customization;
-using Shops;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;

@@ -1,4 +1,4 @@
-using Customization.Classes.DataClass;
+using static Customization.Classes.DataClass;
 using UnityEngine;
 using UnityEngine.UI;
 

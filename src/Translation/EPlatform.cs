@@ -1,0 +1,16 @@
+namespace Translation
+{
+    /// <summary>
+    /// Platforms a FileReference may name.
+    /// </summary>
+    public enum EPlatform
+    {
+        Editor,
+        Windows,
+        OSX,
+        Linux,
+        Android,
+        IOS,
+        WebGL
+    }
+}

@@ -1,0 +1,10 @@
+namespace Translation
+{
+    /// <summary>
+    /// Anything that must refresh itself when the language changes.
+    /// </summary>
+    public interface ITranslatable
+    {
+        void Translate();
+    }
+}
