@@ -8,6 +8,9 @@ namespace Host
         public static void Register(Session session)
         {
             Runtime.RegisterScene(0, "StartScene", () => StartScene.Build(session));
+            Runtime.RegisterScene(1, "GameScene", GameScene.Build);
+            Windows.Register();
+            DemoScenes.Register();
             for (int i = 0; i < 3; i++)
             {
                 int id = i;

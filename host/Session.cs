@@ -174,13 +174,13 @@ namespace Host
         public string Screen()
         {
             var sb = new StringBuilder("--- screen (" + Runtime.FrameCount + ") ---\n");
-            foreach (GameObject root in Runtime.SceneObjects().Where(g => g.transform.parent == null)) Describe(root, 0, sb);
+            foreach (GameObject root in Runtime.SceneObjects().Where(g => g.transform.parent == null)) Describe(root, 0, "", sb);
             foreach (GUI.Item i in GUI.Drawn)
                 sb.Append("gui " + (i.button ? "button" : "box") + " \"" + i.text + "\" at " + i.rect.x + "," + i.rect.y + "\n");
             return sb.ToString();
         }
 
-        static void Describe(GameObject go, int depth, StringBuilder sb)
+        static void Describe(GameObject go, int depth, string path, StringBuilder sb)
         {
             if (!go.activeSelf) return;
             var parts = new List<string>();
@@ -190,6 +190,7 @@ namespace Host
                 if (anim.GetBool("End")) return;
                 parts.Add("(window)");
             }
+            if (anim != null && anim.bools.ContainsKey("On")) parts.Add(anim.GetBool("On") ? "(on)" : "(off)");
             CanvasGroup cg = go.GetComponent<CanvasGroup>();
             if (cg != null && cg.alpha < 1f)
             {
@@ -207,8 +208,9 @@ namespace Host
             if (go.GetComponent<Button>() != null) parts.Add("<button>");
             Dropdown dd = go.GetComponent<Dropdown>();
             if (dd != null && dd.options.Count > dd.value) parts.Add("<dropdown: " + dd.options[dd.value].text + ">");
-            if (parts.Count > 0) sb.Append(new string(' ', depth * 2) + go.name + " " + string.Join(" ", parts) + "\n");
-            for (int i = 0; i < go.transform.childCount; i++) Describe(go.transform.GetChild(i).gameObject, parts.Count > 0 ? depth + 1 : depth, sb);
+            if (parts.Count > 0) sb.Append(new string(' ', depth * 2) + path + go.name + " " + string.Join(" ", parts) + "\n");
+            for (int i = 0; i < go.transform.childCount; i++)
+                Describe(go.transform.GetChild(i).gameObject, parts.Count > 0 ? depth + 1 : depth, parts.Count > 0 ? "" : path + go.name + "/", sb);
         }
 
         public string Prefs()

@@ -67,7 +67,10 @@ namespace Host
 
         static void BuildMenu(MainCameraScript cameraScript, AchievementsUpdater achievements)
         {
+            // A camera canvas scaled to world units: the windows' physics (prize wheel, bonus
+            // daggers) measure distances in these units.
             RectTransform menu = Ui.Rect("Menu", null, 540, 960, 1080, 1920);
+            menu.localScale = new Vector3(0.01f, 0.01f, 1f);
             menu.Add<Animator>();
             StartSceneUIMain main = menu.Add<StartSceneUIMain>();
             main.CG = menu.Group();

@@ -22,6 +22,15 @@ public class LeftSideUIMain : MonoBehaviour
 	{
 		SpeedButton.SetActive(false);
 		ReturnButton.SetActive(false);
+
+		//shown once a volley is launched
+		PongScript.Instance.LaunchDelegatesList.Add(ShowButtons);
+	}
+
+	void ShowButtons()
+	{
+		SpeedButton.SetActive(true);
+		ReturnButton.SetActive(true);
 	}
 
 	public void SpeedIncrese()

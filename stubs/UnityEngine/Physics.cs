@@ -116,14 +116,18 @@ namespace UnityEngine
             var bodies = Runtime.ActiveComponents().OfType<Rigidbody2D>().ToList();
             foreach (Rigidbody2D r in bodies) r.Integrate(dt);
             float fastest = bodies.Where(r => r.simulated).Select(r => r.velocity.magnitude * dt).DefaultIfEmpty(0).Max();
-            int steps = Math.Max(1, Math.Min(64, (int)Math.Ceiling(fastest / MaxMove)));
+            float spin = bodies.Where(r => r.simulated).Select(r => Math.Abs(r.angularVelocity) * dt / 2f).DefaultIfEmpty(0).Max();
+            int steps = Math.Max(1, Math.Min(64, (int)Math.Ceiling(Math.Max(fastest / MaxMove, spin))));
             for (int s = 0; s < steps; s++)
             {
                 foreach (Rigidbody2D r in bodies)
                 {
                     if (!r.simulated || r.destroyed) continue;
-                    r.transform.position += (Vector3)(r.velocity * (dt / steps));
-                    if (r.angularVelocity != 0) r.transform.Rotate(new Vector3(0, 0, r.angularVelocity * dt / steps));
+                    Vector2 v = r.velocity;
+                    if ((r.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+                    if ((r.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+                    r.transform.position += (Vector3)(v * (dt / steps));
+                    if (r.angularVelocity != 0 && !r.freezeRotation) r.transform.Rotate(new Vector3(0, 0, r.angularVelocity * dt / steps));
                 }
                 Contacts();
             }

@@ -147,13 +147,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += dt;
             Time.time += Time.deltaTime;
 
-            for (int pass = 0; pass < 4; pass++)
-            {
-                var fresh = Scripts().Where(b => !b.started).ToList();
-                if (fresh.Count == 0) break;
-                foreach (MonoBehaviour b in fresh)
-                    if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
-            }
+            StartPass();
 
             fixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
@@ -172,6 +166,17 @@ namespace UnityEngine
             GUI.EndFrame();
             Input.EndFrame();
             EndOfFrame();
+        }
+
+        static void StartPass()
+        {
+            for (int pass = 0; pass < 4; pass++)
+            {
+                var fresh = Scripts().Where(b => !b.started).ToList();
+                if (fresh.Count == 0) break;
+                foreach (MonoBehaviour b in fresh)
+                    if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+            }
         }
 
         internal static void Destroy(Object o)
@@ -246,6 +251,8 @@ namespace UnityEngine
             foreach (GameObject g in Objects().Where(o => o.transform.parent == null && !o.keep).ToList()) DestroyNow(g);
             current = s;
             Deferred(s.build);
+            // A loaded scene's scripts start before it is first shown.
+            StartPass();
         }
 
         // ---- resources ----
