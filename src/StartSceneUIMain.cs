@@ -150,6 +150,7 @@ public class StartSceneUIMain : MonoBehaviour
 
         //Ads block
         if (_Ads && FirstLaunch == false) ADSMain.ShowInterstitial();
+        if (_Ads) ADSMain.RequestBanner();
 
         // Attempts counts returns to the menu within this process, because FirstLaunch and
         // Attempts are static and outlive scene reloads.

@@ -31,7 +31,11 @@ namespace Game.Tests
         }
 
         /// <summary>Starts the program again on the same saved data.</summary>
-        public void Restart(string scene = "0") { Session.Start(scene); }
+        public void Restart(string scene = "0")
+        {
+            Output.GetStringBuilder().Clear();
+            Session.Start(scene);
+        }
 
         public string Text(string name) { return Session.TextOf(name); }
         public bool Shown(string name) { return Session.Find(name) != null; }
