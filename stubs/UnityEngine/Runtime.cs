@@ -355,6 +355,10 @@ namespace UnityEngine
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!engine && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>)) continue;
                     object v = f.GetValue(src);
+                    // Unity's serializer leaves no serialized plain class or list null.
+                    if (v == null && !engine && !f.FieldType.IsAbstract && (typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray
+                        || !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType.GetCustomAttribute<SerializableAttribute>() != null && f.FieldType != typeof(string)))
+                        v = Activator.CreateInstance(f.FieldType, true);
                     if (!Serializable(f.FieldType, v, engine)) continue;
                     f.SetValue(dst, Value(v, map, engine));
                 }

@@ -38,6 +38,13 @@ namespace Game.Tests
         }
 
         public string Text(string name) { return Session.TextOf(name); }
+
+        /// <summary>A window is open when it exists and its animator's "End" is not set.</summary>
+        public bool Open(string window)
+        {
+            GameObject go = Session.Find(window + "(Clone)");
+            return go != null && !go.GetComponent<Animator>().GetBool("End");
+        }
         public bool Shown(string name) { return Session.Find(name) != null; }
         public string Screen() { return Session.Screen(); }
         public string Log { get { return Output.ToString(); } }
