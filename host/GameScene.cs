@@ -24,6 +24,7 @@ namespace Host
             cameraObject.transform.localPosition = new Vector3(0, -33.58f, -10);
             cameraObject.Add<Camera>().orthographicSize = 23f;
             cameraObject.Add<GameCameraScript>();
+            cameraObject.Add<CameraIntro>();
 
             Ui.Obj("Counters").Add<CountersMain>();
 
@@ -231,6 +232,23 @@ namespace Host
             Ui.Button("Retry", gameOver.ButtonsBlock.transform, back, "Retry", null, 0, 0);
             Ui.Button("Home", gameOver.ButtonsBlock.transform, back, "Return", null, 0, -200);
             Ui.Button("PauseHome", pausePanel.transform, back, "Return", null, 0, -400);
+        }
+    }
+
+    /// <summary>
+    /// The game camera's intro animation: its event at the end of the intro framing shakes the
+    /// camera, as the clip's animation event would call GameCameraScript.ShakeCamera.
+    /// </summary>
+    public class CameraIntro : MonoBehaviour
+    {
+        public float Length = 1.5f;
+        float elapsed;
+
+        void Update()
+        {
+            if (elapsed >= Length) return;
+            elapsed += Time.deltaTime;
+            if (elapsed >= Length) GetComponent<GameCameraScript>().ShakeCamera();
         }
     }
 }

@@ -191,6 +191,8 @@ namespace Host
             {
                 GameObject holder = Ui.Obj(burst, root);
                 main.Particles.Add(Ui.Obj(burst + "Particles", holder.transform).Add<ParticleSystem>());
+                holder.Add<Particles.SpinParticleOne>();
+                holder.Add<BurstEnd>();
                 holder.SetActive(false);
             }
             main.MiniADList = MiniAds((s, l) => new PrizeSpinMain.MiniAd { Icon = s, Link = l });
@@ -359,6 +361,21 @@ namespace Host
         {
             age += Time.deltaTime;
             if (age >= Duration) Destroy(gameObject);
+        }
+    }
+
+    /// <summary>The prize burst's animation: its event at the end of the clip calls SpinParticleOne.Disable.</summary>
+    public class BurstEnd : MonoBehaviour
+    {
+        public float Length = 1.5f;
+        float elapsed;
+
+        void OnEnable() { elapsed = 0; }
+
+        void Update()
+        {
+            elapsed += Time.deltaTime;
+            if (elapsed >= Length) GetComponent<Particles.SpinParticleOne>().Disable();
         }
     }
 }
