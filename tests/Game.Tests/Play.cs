@@ -18,6 +18,7 @@ namespace Game.Tests
 
         public Play(string scene = "0", Action<Session> before = null)
         {
+            System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
             Session = new Session(folder, Output);
             before?.Invoke(Session);
             Session.Start(scene);

@@ -18,6 +18,7 @@ namespace Game.Tests
                 Assert.Equal("0", play.Text("BestScore"));
                 Assert.Contains("\"Daggers\":[{\"id\":0,\"opened\":true,\"selected\":true}]", PlayerPrefs.GetString("CustomizationData"));
                 Assert.Contains("Dagger [Type0]", play.Screen());
+                Assert.Contains("[ads] banner shown", play.Log);
                 Assert.False(play.Shown("Review"));
 
                 PlayerPrefs.SetInt("Apples", 40);
@@ -75,6 +76,11 @@ namespace Game.Tests
                 play.Do("wait 0.5", "click Video", "wait 0.5");
                 Assert.Contains("[ads] rewarded video shown", play.Log);
                 Assert.NotEqual("VIDEO IS NOT AVAILABLE. TRY AGAIN LATER", play.Text("Message"));
+
+                AdSettings.WatchToEnd = false;
+                play.Do("click Customization", "click CustomizationVideo", "wait 0.5", "click CloseCustomization");
+                Assert.Contains("[ads] rewarded video shown, closed before its end", play.Log);
+                Assert.Equal(0, play.Int("Apples"));
 
                 AdSettings.Fill = false;
                 play.Do("click Video", "wait 0.5");
