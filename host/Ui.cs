@@ -69,22 +69,17 @@ namespace Host
         }
 
         /// <summary>Placeholder art: the blank file under Resources when there is one, else a named blank.</summary>
-        public static Sprite Sprite(string path)
-        {
-            Sprite s = Resources.Load<Sprite>(path);
-            if (s) return s;
-            s = new Sprite();
-            s.name = path.Substring(path.LastIndexOf('/') + 1);
-            return s;
-        }
+        public static Sprite Sprite(string path) { return Placeholder<Sprite>(path); }
 
-        public static AudioClip Clip(string path)
+        public static AudioClip Clip(string path) { return Placeholder<AudioClip>(path); }
+
+        static T Placeholder<T>(string path) where T : UnityEngine.Object, new()
         {
-            AudioClip c = Resources.Load<AudioClip>(path);
-            if (c) return c;
-            c = new AudioClip();
-            c.name = path.Substring(path.LastIndexOf('/') + 1);
-            return c;
+            T asset = Resources.Load<T>(path);
+            if (asset) return asset;
+            asset = new T();
+            asset.name = path.Substring(path.LastIndexOf('/') + 1);
+            return asset;
         }
 
         public static GameObject Prefab(Func<GameObject> build) { return Runtime.BuildAsset(build); }
