@@ -105,8 +105,7 @@ namespace Host
 
             foreach (ToggleButton.Audio kind in new[] { ToggleButton.Audio.Sound, ToggleButton.Audio.Music })
             {
-                Button b = Ui.Button(kind == ToggleButton.Audio.Sound ? "SoundToggle" : "MusicToggle", menu, null, null, null, kind == ToggleButton.Audio.Sound ? 200 : 300, -850);
-                b.onClick.persistent.Clear();
+                Button b = Ui.Rect(kind == ToggleButton.Audio.Sound ? "SoundToggle" : "MusicToggle", menu, kind == ToggleButton.Audio.Sound ? 200 : 300, -850, 200, 80).Add<Button>();
                 ToggleButton toggle = b.Add<ToggleButton>();
                 toggle.AudioState = kind;
                 toggle.Icon = b.Add<Image>();

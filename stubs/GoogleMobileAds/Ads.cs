@@ -71,7 +71,6 @@ namespace GoogleMobileAds.Api
         public event EventHandler<Reward> OnAdRewarded;
         protected override string Kind { get { return "rewarded video"; } }
         public void LoadAd(AdRequest request, string adUnitId) { Load(); }
-        public bool IsLoaded() { return loaded; }
         public void Show()
         {
             if (!loaded) return;
@@ -92,7 +91,6 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { }
         protected override string Kind { get { return "interstitial"; } }
         public void LoadAd(AdRequest request) { Load(); }
-        public bool IsLoaded() { return loaded; }
         public void Show()
         {
             if (!loaded) return;

@@ -49,8 +49,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void Save(bool unused = true) { Save(); }
     }
 
     public static class JsonUtility

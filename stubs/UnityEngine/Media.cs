@@ -48,8 +48,6 @@ namespace UnityEngine
         public List<Burst> bursts = new List<Burst>();
         public int emitted;
         public void Emit(int count) { emitted += count; }
-        public void Play() { }
-        public void Stop() { }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public struct Burst

@@ -194,7 +194,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public System.Collections.IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
 
         public Vector3 lossyScale
         {
@@ -211,9 +210,7 @@ namespace UnityEngine
             set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -246,7 +243,6 @@ namespace UnityEngine
             }
             Runtime.Refresh(gameObject);
         }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;

@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints2D
     {
         None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4,
-        FreezePosition = 3, FreezeAll = 7
+        FreezePosition = 3
     }
 
     public class Rigidbody2D : Component
@@ -78,7 +78,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal Vector2 Half { get { Vector3 s = transform.lossyScale; return new Vector2(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y)) / 2; } }
         internal override float Radius { get { return 0; } }
         internal override Vector2 Closest(Vector2 p)

@@ -228,7 +228,6 @@ namespace UnityEngine
         internal class SceneEntry { public int index; public string name; public Action build; }
         static List<SceneEntry> scenes = new List<SceneEntry>();
         static SceneEntry pendingScene;
-        internal static SceneEntry current;
         public static void RegisterScene(int index, string name, Action build)
         {
             scenes.RemoveAll(s => s.index == index || s.name == name);
@@ -249,7 +248,6 @@ namespace UnityEngine
         static void LoadSceneNow(SceneEntry s)
         {
             foreach (GameObject g in Objects().Where(o => o.transform.parent == null && !o.keep).ToList()) DestroyNow(g);
-            current = s;
             Deferred(s.build);
             // A loaded scene's scripts start before it is first shown.
             StartPass();
@@ -273,9 +271,8 @@ namespace UnityEngine
         /// </summary>
         public static void Reset(params Assembly[] assemblies)
         {
-            foreach (GameObject g in objects.ToList()) g.destroyed = true;
-            objects.Clear(); toDestroy.Clear(); later.Clear(); scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear();
-            pendingScene = null; current = null; Errors.Clear(); QuitRequested = false; FrameCount = 0; fixedAccumulator = 0;
+            // The old run's objects compare equal to null from now on; every static below starts anew.
+            foreach (GameObject g in objects) g.destroyed = true;
             var types = assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition && !t.Name.Contains("<")).ToList();
             foreach (Type t in types)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

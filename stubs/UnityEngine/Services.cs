@@ -41,8 +41,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Runtime.Log("[log] " + message); }
-        public static void LogError(object message) { Runtime.Log("[log error] " + message); }
-        public static void LogWarning(object message) { Runtime.Log("[log warning] " + message); }
     }
 
     public static class Time
