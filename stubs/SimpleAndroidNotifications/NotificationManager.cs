@@ -18,7 +18,9 @@ namespace Assets.SimpleAndroidNotifications
         }
         public static void Cancel(int id)
         {
-            if (Scheduled.RemoveAll(p => p.Id == id) > 0) Runtime.Log("[notification] #" + id + " cancelled");
+            // A reminder of an earlier run is kept by the device, so each cancel asked for is shown.
+            Scheduled.RemoveAll(p => p.Id == id);
+            Runtime.Log("[notification] #" + id + " cancelled");
         }
         public static void CancelAll()
         {

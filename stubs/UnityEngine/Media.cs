@@ -178,7 +178,12 @@ namespace UnityEngine.UI
         public int value
         {
             get { return current; }
-            set { if (current == value) return; current = value; onValueChanged.Invoke(value); }
+            set
+            {
+                // Kept within the options, as Unity's dropdown does.
+                value = System.Math.Max(0, System.Math.Min(value, options.Count - 1));
+                if (current == value || options.Count == 0) return; current = value; onValueChanged.Invoke(value);
+            }
         }
     }
 }

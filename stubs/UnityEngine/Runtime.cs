@@ -172,11 +172,20 @@ namespace UnityEngine
         {
             for (int pass = 0; pass < 4; pass++)
             {
-                var fresh = Scripts().Where(b => !b.started).ToList();
+                // A behaviour destroyed, or on an object destroyed, before its first frame never starts.
+                var fresh = Scripts().Where(b => !b.started && !Doomed(b)).ToList();
                 if (fresh.Count == 0) break;
                 foreach (MonoBehaviour b in fresh)
-                    if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+                    if (!b.started && b.isActiveAndEnabled && !Doomed(b)) { b.started = true; Call(b, "Start"); }
             }
+        }
+
+        static bool Doomed(Component c)
+        {
+            if (toDestroy.Contains(c)) return true;
+            for (Transform t = c.transform; t != null; t = t.parentT)
+                if (toDestroy.Contains(t.gameObject)) return true;
+            return false;
         }
 
         internal static void Destroy(Object o)

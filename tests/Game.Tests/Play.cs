@@ -31,6 +31,9 @@ namespace Game.Tests
             return this;
         }
 
+        /// <summary>Plays, pauses and goes back to the menu, as a player returns from a game.</summary>
+        public Play Home() { return Do("click Play", "wait 2", "click Pause", "click PauseHome", "wait 1"); }
+
         /// <summary>Starts the program again on the same saved data.</summary>
         public void Restart(string scene = "0")
         {
@@ -49,6 +52,8 @@ namespace Game.Tests
         public bool Shown(string name) { return Session.Find(name) != null; }
         public string Screen() { return Session.Screen(); }
         public string Log { get { return Output.ToString(); } }
+        /// <summary>The printed lines that are exactly this one.</summary>
+        public string[] Lines(string line) { return Log.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l == line).ToArray(); }
         public int Int(string key) { return PlayerPrefs.GetInt(key); }
 
         public void NoErrors() { Assert.True(Runtime.Errors.Count == 0, string.Join("\n", Runtime.Errors.Select(e => e.ToString()))); }

@@ -23,17 +23,18 @@ namespace Game.Tests
 
                 PlayerPrefs.SetInt("Apples", 40);
                 PlayerPrefs.SetInt("BestScore", 7);
-                play.Do("scene 0", "wait 1");
+                play.Home();
                 Assert.Equal("7", play.Text("BestScore"));
                 Assert.Equal("40", play.Text("Apples"));
-                Assert.Contains("[ads] interstitial shown", play.Log);
+                Assert.Single(play.Lines("[ads] interstitial shown"));
                 Assert.False(play.Shown("Review"));
 
-                play.Do("scene 0", "wait 1");
+                play.Home();
+                Assert.Equal(2, play.Lines("[ads] interstitial shown").Length);
                 Assert.True(play.Shown("Review"));
                 Assert.False(play.Shown("NoAds"));
 
-                play.Do("scene 0", "wait 1");
+                play.Home();
                 Assert.True(play.Shown("NoAds"));
                 play.NoErrors();
             }
@@ -73,9 +74,14 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                play.Do("wait 0.5", "click Video", "wait 0.5");
-                Assert.Contains("[ads] rewarded video shown", play.Log);
+                play.Home();
+                Assert.Single(play.Lines("[ads] interstitial shown"));
+                play.Do("click Video", "wait 0.5", "click Video", "wait 0.5");
+                Assert.Equal(2, play.Lines("[ads] rewarded video shown").Length);
                 Assert.NotEqual("VIDEO IS NOT AVAILABLE. TRY AGAIN LATER", play.Text("Message"));
+                play.Do("click Customization", "click CustomizationVideo", "wait 0.5", "click CloseCustomization");
+                Assert.Equal(25, play.Int("Apples"));
+                PlayerPrefs.SetInt("Apples", 0);
 
                 AdSettings.WatchToEnd = false;
                 play.Do("click Customization", "click CustomizationVideo", "wait 0.5", "click CloseCustomization");
