@@ -59,7 +59,8 @@ namespace Host
                 switch (a[0])
                 {
                     case "click": Click(a[1]); break;
-                    case "drag": Drag(f(1), f(2), f(3), f(4)); break;
+                    case "drag": Drag(f(1), f(2), f(3), f(4), a.Length > 5 && a[5] == "hold"); break;
+                    case "lift": Lift(); break;
                     case "press": Pointer(a[1], true); break;
                     case "release": Pointer(a[1], false); break;
                     case "mouse": Mouse(a[1]); break;
@@ -91,21 +92,25 @@ namespace Host
             return go == null ? null : go.GetComponent<Text>()?.text;
         }
 
+        /// <summary>A window closed or a button hidden by its animator is left out of the screen.</summary>
+        static bool Hidden(Animator anim) { return anim != null && (anim.GetBool("End") || anim.GetBool("Hide")); }
+
         static bool Interactable(GameObject go)
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 CanvasGroup g = t.gameObject.GetComponent<CanvasGroup>();
                 if (g != null && g.enabled && (!g.interactable || !g.blocksRaycasts)) return false;
+                if (Hidden(t.gameObject.GetComponent<Animator>())) return false;
             }
             return true;
         }
 
         public bool Click(string name)
         {
-            Button b = Runtime.SceneObjects().Where(g => g.name == name && g.activeInHierarchy)
+            Button b = Runtime.SceneObjects().Where(g => g.name == name && g.activeInHierarchy && Interactable(g))
                 .Select(g => g.GetComponent<Button>()).LastOrDefault(x => x != null);
-            if (b == null || !b.interactable || !b.enabled || !Interactable(b.gameObject))
+            if (b == null || !b.interactable || !b.enabled)
             {
                 output.WriteLine("[host] no button " + name + " to press");
                 Frame();
@@ -121,8 +126,11 @@ namespace Host
             return new PointerEventData { position = new Vector2(x, y), pressPosition = new Vector2(x, y) };
         }
 
-        /// <summary>A touch drag through the pointer handlers of the object under the start point.</summary>
-        public void Drag(float x1, float y1, float x2, float y2)
+        GameObject held;
+        Vector2 heldAt;
+
+        /// <summary>A touch drag through the pointer handlers of the object under the start point; hold keeps the finger down.</summary>
+        public void Drag(float x1, float y1, float x2, float y2, bool hold = false)
         {
             var start = new Vector2(x1, y1);
             GameObject target = Runtime.SceneObjects().Where(g => g.activeInHierarchy && Interactable(g)
@@ -139,15 +147,26 @@ namespace Host
                     h.OnDrag(Pointer(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps));
                 Frame();
             }
-            foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(Pointer(x2, y2));
-            foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(x2, y2));
+            held = target;
+            heldAt = new Vector2(x2, y2);
+            if (!hold) Lift();
+        }
+
+        /// <summary>Lifts the finger of a held drag where it stopped.</summary>
+        public void Lift()
+        {
+            GameObject target = held;
+            held = null;
+            if (target == null) { output.WriteLine("[host] no finger down to lift"); Frame(); return; }
+            foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(Pointer(heldAt.x, heldAt.y));
+            foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(heldAt.x, heldAt.y));
             Frame();
         }
 
         public void Pointer(string name, bool down)
         {
             GameObject go = Find(name);
-            if (go == null) { output.WriteLine("[host] no " + name + " to press"); Frame(); return; }
+            if (go == null || !Interactable(go)) { output.WriteLine("[host] no " + name + " to press"); Frame(); return; }
             Vector2 p = go.transform.position;
             if (down) foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(Pointer(p.x, p.y));
             else foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(Pointer(p.x, p.y));
@@ -157,7 +176,7 @@ namespace Host
         public void Mouse(string name)
         {
             GameObject go = Find(name);
-            if (go == null || go.GetComponent<Collider2D>() == null) { output.WriteLine("[host] no collider " + name + " to click"); Frame(); return; }
+            if (go == null || go.GetComponent<Collider2D>() == null || !Interactable(go)) { output.WriteLine("[host] no collider " + name + " to click"); Frame(); return; }
             Runtime.Send(go, "OnMouseDown");
             Frame();
         }
@@ -170,10 +189,16 @@ namespace Host
             Frame();
         }
 
-        /// <summary>What a player would see: texts, sprites, buttons, open windows and faded groups.</summary>
+        static string Point(Vector3 p) { return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", p.x, p.y); }
+
+        /// <summary>What a player would see: the camera, texts, sprites, lines, particles, buttons, open windows and faded groups.</summary>
         public string Screen()
         {
             var sb = new StringBuilder("--- screen (" + Runtime.FrameCount + ") ---\n");
+            Camera cam = Camera.main;
+            if (cam != null)
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "camera at {0} size {1:0.00} rotation {2:0.00}\n",
+                    Point(cam.transform.position), cam.orthographicSize, cam.transform.eulerAngles.z));
             foreach (GameObject root in Runtime.SceneObjects().Where(g => g.transform.parent == null)) Describe(root, 0, "", sb);
             foreach (GUI.Item i in GUI.Drawn)
                 sb.Append("gui " + (i.button ? "button" : "box") + " \"" + i.text + "\" at " + i.rect.x + "," + i.rect.y + "\n");
@@ -185,11 +210,8 @@ namespace Host
             if (!go.activeSelf) return;
             var parts = new List<string>();
             Animator anim = go.GetComponent<Animator>();
-            if (anim != null && anim.bools.ContainsKey("End"))
-            {
-                if (anim.GetBool("End")) return;
-                parts.Add("(window)");
-            }
+            if (Hidden(anim)) return;
+            if (anim != null && anim.bools.ContainsKey("End")) parts.Add("(window)");
             if (anim != null && anim.bools.ContainsKey("On")) parts.Add(anim.GetBool("On") ? "(on)" : "(off)");
             CanvasGroup cg = go.GetComponent<CanvasGroup>();
             if (cg != null && cg.alpha < 1f)
@@ -205,6 +227,11 @@ namespace Host
             if (image != null && image.sprite) parts.Add("[" + image.sprite.name + "]");
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
             if (sr != null && sr.sprite) parts.Add("[" + sr.sprite.name + "]");
+            LineRenderer line = go.GetComponent<LineRenderer>();
+            if (line != null && line.enabled && line.positions.Distinct().Count() > 1)
+                parts.Add("<line " + line.positionCount + " points " + Point(line.GetPosition(0)) + " .. " + Point(line.GetPosition(line.positionCount - 1)) + ">");
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
+            if (particles != null && particles.emissionEnabled) parts.Add("<particles>");
             if (go.GetComponent<Button>() != null) parts.Add("<button>");
             Dropdown dd = go.GetComponent<Dropdown>();
             if (dd != null && dd.options.Count > dd.value) parts.Add("<dropdown: " + dd.options[dd.value].text + ">");

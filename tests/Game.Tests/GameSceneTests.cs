@@ -3,14 +3,12 @@ using System.Globalization;
 using System.Linq;
 using Apples;
 using Challenges;
-using ControllSystem;
 using Counters;
 using GameCamera;
 using HelperScripts;
 using HelpersScript;
 using TargetBehavior;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -53,16 +51,12 @@ namespace Game.Tests
         {
             using (Play play = Game())
             {
-                ToucherScript touch = play.Session.Find("Touch").GetComponent<ToucherScript>();
-                touch.OnBeginDrag(new PointerEventData { position = new Vector2(540, 900) });
-                touch.OnDrag(new PointerEventData { position = new Vector2(540, 860) });
-                play.Do("wait 0.1");
-                Assert.Equal(20, PongScript.Instance.Line.positionCount);
+                play.Do("drag 540 900 540 860 hold", "wait 0.1");
+                Assert.Contains("PathLine <line 20 points", play.Screen());
                 Assert.True(PongScript.Instance.Line.GetPosition(19).y > PongScript.Instance.Line.GetPosition(0).y);
 
-                touch.OnEndDrag(new PointerEventData { position = new Vector2(540, 860) });
-                play.Do("wait 0.1");
-                Assert.Equal(0, PongScript.Instance.Line.positionCount);
+                play.Do("lift", "wait 0.1");
+                Assert.DoesNotContain("PathLine", play.Screen());
                 Assert.True(PongScript.Instance.LaunchedPongs.Single().Rigid.velocity.y > 100);
                 play.NoErrors();
             }
@@ -152,7 +146,7 @@ namespace Game.Tests
             {
                 PlayerPrefs.SetInt("Beer", 4);
                 PlayerPrefs.SetInt("BestScore", 1);
-                play.Do("scene 0", "click Leaderboard", "wait 0.2", "click Play", "wait 2");
+                play.Menu().Do("click Leaderboard", "wait 0.2", "click Play", "wait 2");
                 Assert.Equal("4", play.Text("BeerCount"));
                 play.Do("drag 540 900 540 860", "wait 0.3");
                 Assert.Contains("[games] score 2 posted to YOUR_LEADERBOARD_ID", play.Log);

@@ -31,8 +31,10 @@ namespace Game.Tests
             return this;
         }
 
-        /// <summary>Plays, pauses and goes back to the menu, as a player returns from a game.</summary>
-        public Play Home() { return Do("click Play", "wait 2", "click Pause", "click PauseHome", "wait 1"); }
+        /// <summary>Pauses the game and goes back to the menu.</summary>
+        public Play Menu() { return Do("click Pause", "click PauseHome", "wait 1"); }
+        /// <summary>Plays, then goes back to the menu, as a player returns from a game.</summary>
+        public Play Home() { return Do("click Play", "wait 2").Menu(); }
 
         /// <summary>Starts the program again on the same saved data.</summary>
         public void Restart(string scene = "0")

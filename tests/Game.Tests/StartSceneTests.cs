@@ -47,7 +47,7 @@ namespace Game.Tests
             {
                 PlayerPrefs.SetInt("Disable_Ads", 1);
                 play.Restart();
-                play.Do("scene 0", "wait 1", "scene 0", "wait 1", "scene 0", "wait 1");
+                play.Home().Home().Home();
                 Assert.DoesNotContain("[ads] interstitial shown", play.Log);
                 Assert.DoesNotContain("[ads] banner shown", play.Log);
                 Assert.False(play.Shown("NoAds"));
@@ -220,7 +220,7 @@ namespace Game.Tests
                 Assert.Equal("0", play.Text("Apples"));
 
                 PlayerPrefs.SetInt("Apples", 5);
-                play.Do("scene 0");
+                play.Home();
                 Assert.Equal("5", play.Text("Apples"));
             }
         }

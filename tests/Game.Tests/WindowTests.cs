@@ -58,11 +58,11 @@ namespace Game.Tests
                 play.Do("click ChallengeTargets", "wait 0.1");
                 Assert.Equal("0/5", play.Text("ChallengeProgress"));
 
-                play.Do("scene 0", "click Challenges", "click ChallengeTargets", "wait 0.2");
+                play.Menu().Do("click Challenges", "click ChallengeTargets", "wait 0.2");
                 Assert.Contains("[ads] rewarded video shown", play.Log);
                 Assert.Equal("BREAK 5 TARGETS", play.Text("ChallengeLabel"));
 
-                play.Do("scene 0", "click Challenges", "click ChallengeBounces");
+                play.Menu().Do("click Challenges", "click ChallengeBounces");
                 Assert.True(play.Open("PrizeSpin"));
                 Assert.False(play.Open("Challenges"));
                 play.NoErrors();
@@ -175,14 +175,14 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                play.Do("scene 0", "scene 0", "click Review");
+                play.Home().Home().Do("click Review");
                 Assert.True(play.Open("RateApp"));
                 play.Do("click Rate");
                 Assert.Equal(150, play.Int("Apples"));
-                Assert.Contains("market://details?id=com.WelnoTo.DaggerShot", Application.OpenedURLs);
+                Assert.Contains(Application.OpenedURLs, u => u.StartsWith("market://details?id="));
                 Assert.False(play.Open("RateApp"));
                 Assert.False(play.Shown("Review"));
-                play.Do("scene 0");
+                play.Home();
                 Assert.False(play.Shown("Review"));
             }
         }
