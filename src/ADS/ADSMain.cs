@@ -62,12 +62,14 @@ namespace ADS
 
         /// <summary>
         /// bannerLoaded only turns true in the loaded callback, so calls made while a banner is
-        /// still loading each create another BannerView.
+        /// still loading each create another BannerView, after destroying the previous one.
         /// </summary>
         public static void RequestBanner()
         {
             if (bannerLoaded)
                 return;
+            if (bannerView != null)
+                bannerView.Destroy();
             string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
             bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
@@ -119,6 +121,11 @@ namespace ADS
             if (InterstitialLoaded)
                 return;
             ShowInterAfterLoad = ShowAfterLoad;
+            // An interstitial is single use, so each request loads a new one.
+            interstitial.Destroy();
+            interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
+            interstitial.OnAdLoaded += interstitialOnAdLoaded;
+            interstitial.OnAdLeavingApplication += InterstitialOnAdLeaving;
             AdRequest request = new AdRequest.Builder().Build();
             interstitial.LoadAd(request);
             Dictionary<string, object> ValuePara = new Dictionary<string, object>();
@@ -195,11 +202,12 @@ namespace ADS
             Dictionary<string, object> ValuePara = new Dictionary<string, object>();
             ValuePara.Add("Rewarded", "LoadFailed");
             AppMetrica.Instance.ReportEvent("ADS", ValuePara);
-            // A failed load drops the pending show so a later successful preload does not pop up
+            // Only a pending show hears of the failure; a failed plain preload reaches no earlier
+            // caller. The pending show is dropped so a later successful preload does not pop up
             // unexpectedly.
-            ShowRewardedAfterLoad = false;
-            if (DelegateForVideo != null)
+            if (DelegateForVideo != null && ShowRewardedAfterLoad)
                 DelegateForVideo(2);
+            ShowRewardedAfterLoad = false;
         }
 
         public static void interstitialOnAdLoaded(object sender, EventArgs args)

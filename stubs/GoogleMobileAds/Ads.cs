@@ -41,14 +41,19 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
-        protected bool loaded;
+        protected bool loaded, used;
         protected abstract string Kind { get; }
 
         protected void Load()
         {
             Runtime.Later(() =>
             {
-                if (AdSettings.Fill)
+                if (used)
+                {
+                    Runtime.Log("[ads] an " + Kind + " already shown can't load again");
+                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Ad already used" });
+                }
+                else if (AdSettings.Fill)
                 {
                     loaded = true;
                     OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -94,7 +99,9 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             if (!loaded) return;
+            // An interstitial is single use: once shown, it loads no other ad.
             loaded = false;
+            used = true;
             Runtime.Log("[ads] interstitial shown");
             Opened();
             Runtime.Later(Closed);

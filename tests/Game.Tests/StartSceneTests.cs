@@ -88,7 +88,10 @@ namespace Game.Tests
                 Assert.Contains("[ads] rewarded video shown, closed before its end", play.Log);
                 Assert.Equal(0, play.Int("Apples"));
 
+                // A preload that fails in the game reaches none of the videos that already ended.
                 AdSettings.Fill = false;
+                play.Home();
+                Assert.DoesNotContain("[metrica] Customization {RewardedVideo: LoadFailed}", play.Log);
                 play.Do("click Video", "wait 0.5");
                 Assert.Equal("VIDEO IS NOT AVAILABLE. TRY AGAIN LATER", play.Text("Message"));
             }
