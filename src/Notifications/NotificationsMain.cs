@@ -104,9 +104,11 @@ namespace Notifications
 
         public static NotifiData Data = null;
 
+        [System.Serializable]
         public class NotifiData
         {
             public List<NotifiInfo> NotifiList = new List<NotifiInfo>();
+            [System.Serializable]
             public class NotifiInfo
             {
                 public string Type;

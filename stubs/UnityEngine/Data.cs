@@ -58,8 +58,13 @@ namespace UnityEngine
             return t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .Where(f => (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsNotSerialized)
                 .Where(f => !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
-                .Where(f => !typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(Delegate).IsAssignableFrom(f.FieldType));
+                .Where(f => !typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                .Where(f => Serialized(f.FieldType.IsArray ? f.FieldType.GetElementType()
+                    : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType));
         }
+
+        /// <summary>As Unity, a field (or list) of a class or struct is written only when that type is [Serializable].</summary>
+        static bool Serialized(Type t) { return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.GetCustomAttribute<SerializableAttribute>() != null; }
 
         public static string ToJson(object obj) { return obj == null ? "" : Write(obj).ToJsonString(); }
 

@@ -233,6 +233,12 @@ namespace Game.Tests
                 Assert.Equal(TimeSpan.FromSeconds(120), NotificationManager.Scheduled[0].Delay);
                 Assert.Equal("Come back and spin the bonus wheel.", NotificationManager.Scheduled[0].Message);
 
+                // The saved id outlives a restart, so the reminder of the earlier run is cancelled.
+                int id = NotificationManager.Scheduled[0].Id;
+                play.Restart();
+                NotificationsMain.AddNotifi("new_bonus_game", 60, 1, 1);
+                Assert.Contains("[notification] #" + id + " cancelled", play.Log);
+
                 play.Do("click Settings", "click SettingsNotifications");
                 NotificationsMain.AddNotifi("new_bonus_game", 60, 1, 1);
                 Assert.Empty(NotificationManager.Scheduled);
