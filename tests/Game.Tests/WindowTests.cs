@@ -39,6 +39,11 @@ namespace Game.Tests
 
                 play.Do("click Customization", "click CustomizationVideo", "wait 0.2");
                 Assert.Equal(75, play.Int("Apples"));
+
+                // A beer dagger bought before the chosen one in the list leaves it alone as the only choice.
+                PlayerPrefs.SetInt("Beer", 60);
+                play.Do("click Dagger5", "click Dagger4");
+                Assert.Equal(4, Customization.CustomizationMain.Data.Daggers.Single(d => d.selected).id);
                 play.NoErrors();
             }
         }

@@ -146,11 +146,11 @@ namespace Customization.UI
                     //unselect others
                     for(int i = 0; i < CustomizationMain.Data.Daggers.Count; i++)
                     {
-                        if(CustomizationMain.Data.Daggers[i].selected)
+                        if(CustomizationMain.Data.Daggers[i].selected && CustomizationMain.Data.Daggers[i].id != Data.id)
                         {
                             CustomizationMain.Data.Daggers[i].selected = false;
-                            // Only the first selected entry is cleared. This assumes at most one
-                            // dagger is selected at a time.
+                            // Only the first other selected entry is cleared. This assumes at most
+                            // one dagger is selected at a time.
                             break;
                         }
                     }
@@ -241,8 +241,7 @@ namespace Customization.UI
                         }
                         CustomizationMain.Data.DaggersDictionary[Data.id].opened = true;
                         // This pre-select is not cleared from any other dagger. The ClickElement
-                        // call below unselects the first selected entry, which can be this one
-                        // because it is now selected too.
+                        // call below unselects the previous choice, skipping this one.
                         CustomizationMain.Data.DaggersDictionary[Data.id].selected = true; //auto on
                         beer -= Cost;
                         PlayerPrefs.SetInt("Beer", beer);

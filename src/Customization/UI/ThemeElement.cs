@@ -184,9 +184,9 @@ namespace Customization.UI
                         //unselect others
                         for(int i = 0; i < CustomizationMain.Data.Themes.Count; i++)
                         {
-                            // Stops after the first selected entry, which assumes only one item
-                            // per set is selected.
-                            if(CustomizationMain.Data.Themes[i].selected)
+                            // Stops after the first other selected entry, which assumes only one
+                            // item per set is selected.
+                            if(CustomizationMain.Data.Themes[i].selected && CustomizationMain.Data.Themes[i].id != Data.id)
                             {
                                 CustomizationMain.Data.Themes[i].selected = false;
                                 break;
@@ -214,7 +214,7 @@ namespace Customization.UI
                         //unselect others
                         for(int i = 0; i < CustomizationMain.Data.Targets.Count; i++)
                         {
-                            if(CustomizationMain.Data.Targets[i].selected)
+                            if(CustomizationMain.Data.Targets[i].selected && CustomizationMain.Data.Targets[i].id != Data.id)
                             {
                                 CustomizationMain.Data.Targets[i].selected = false;
                                 break;
@@ -319,8 +319,7 @@ namespace Customization.UI
                             }
                             CustomizationMain.Data.ThemesDictionary[Data.id].opened = true;
                             // Beer purchases pre-select the item. ClickElement then clears the
-                            // first selected entry in the list, which may be this item or the
-                            // previous choice.
+                            // previous choice, skipping this item.
                             CustomizationMain.Data.ThemesDictionary[Data.id].selected = true; //auto on
                             //метрика
                             var MetricaParams = new System.Collections.Generic.Dictionary<string, object>();
