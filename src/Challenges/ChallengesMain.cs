@@ -99,15 +99,19 @@ namespace Challenges
         {
             if (Data.ChallengesDic.ContainsKey(Type))
             {
-                // LastPlayed is written with DateTime.ToString under the current culture, so
-                // parsing relies on the same culture being in effect.
-                System.DateTime Last = System.DateTime.Parse(Data.ChallengesDic[Type].LastPlayed);
+                // LastPlayed is written in the round-trip ("o") format, which reads the same under
+                // any culture; a value saved earlier under the current culture is parsed with it.
+                System.DateTime Last;
+                if (!System.DateTime.TryParseExact(Data.ChallengesDic[Type].LastPlayed, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out Last))
+                {
+                    Last = System.DateTime.Parse(Data.ChallengesDic[Type].LastPlayed);
+                }
                 System.DateTime TimeAfterLastPlayed = Last.AddSeconds(1200);
                 if (System.DateTime.UtcNow > TimeAfterLastPlayed)
                 {
                     ActiveChallenge = Data.ChallengesDic[Type];
                     // The cooldown starts as soon as play begins, not when the stage is completed.
-                    Data.ChallengesDic[Type].LastPlayed = System.DateTime.UtcNow.ToString();
+                    Data.ChallengesDic[Type].LastPlayed = System.DateTime.UtcNow.ToString("o");
                     SaveData();
 
                     Dictionary<string, object> Params = new Dictionary<string, object>();
@@ -151,7 +155,7 @@ namespace Challenges
                     // Moving LastPlayed 1201 seconds into the past puts it just outside the 1200
                     // second cooldown, so the ActivateChallenge call that follows starts play
                     // instead of asking for another video.
-                    Data.ChallengesDic[SaveTypeForVideo].LastPlayed = System.DateTime.UtcNow.AddSeconds(-1201).ToString();
+                    Data.ChallengesDic[SaveTypeForVideo].LastPlayed = System.DateTime.UtcNow.AddSeconds(-1201).ToString("o");
                     ActivateChallenge(SaveTypeForVideo);
                 }
                 UI.LoadAdTimer = -1000;

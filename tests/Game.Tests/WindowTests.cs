@@ -51,27 +51,37 @@ namespace Game.Tests
         [Fact]
         public void ChallengeTilesOpenWithAKeyStartTheGameAndAskForAVideoInTheCoolDown()
         {
-            using (var play = new Play())
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
             {
-                play.Do("click Challenges");
-                Assert.Equal("1", play.Text("Keys"));
-                play.Do("click ChallengeTargets");
-                Assert.Equal("0", play.Text("Keys"));
-                Assert.Equal("BREAK 5 TARGETS", play.Text("ChallengeTargetsDescription"));
-                Assert.Equal("LEVEL 1", play.Text("ChallengeTargetsLevel"));
+                using (var play = new Play())
+                {
+                    play.Do("click Challenges");
+                    Assert.Equal("1", play.Text("Keys"));
+                    play.Do("click ChallengeTargets");
+                    Assert.Equal("0", play.Text("Keys"));
+                    Assert.Equal("BREAK 5 TARGETS", play.Text("ChallengeTargetsDescription"));
+                    Assert.Equal("LEVEL 1", play.Text("ChallengeTargetsLevel"));
 
-                play.Do("click ChallengeTargets", "wait 0.1");
-                Assert.Equal("0/5", play.Text("ChallengeProgress"));
+                    play.Do("click ChallengeTargets", "wait 0.1");
+                    Assert.Equal("0/5", play.Text("ChallengeProgress"));
 
-                play.Menu().Do("click Challenges", "click ChallengeTargets", "wait 0.2");
-                Assert.Contains("[ads] rewarded video shown", play.Log);
-                Assert.Equal("BREAK 5 TARGETS", play.Text("ChallengeLabel"));
+                    // The cool-down is read back the same after the device's language changed.
+                    CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                    play.Menu().Do("click Challenges", "wait 1.1");
+                    Assert.StartsWith("19:5", play.Text("ChallengeTargetsTimer"));
+                    play.Do("click ChallengeTargets", "wait 0.2");
+                    Assert.Contains("[ads] rewarded video shown", play.Log);
+                    Assert.Equal("BREAK 5 TARGETS", play.Text("ChallengeLabel"));
 
-                play.Menu().Do("click Challenges", "click ChallengeBounces");
-                Assert.True(play.Open("PrizeSpin"));
-                Assert.False(play.Open("Challenges"));
-                play.NoErrors();
+                    play.Menu().Do("click Challenges", "click ChallengeBounces");
+                    Assert.True(play.Open("PrizeSpin"));
+                    Assert.False(play.Open("Challenges"));
+                    play.NoErrors();
+                }
             }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

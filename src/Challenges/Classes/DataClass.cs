@@ -42,7 +42,7 @@ namespace Challenges.Classes
 
                 System.DateTime Base = System.DateTime.MinValue;
 
-                LastPlayed = Base.ToString();
+                LastPlayed = Base.ToString("o");
             }
         }
     }

@@ -69,7 +69,11 @@ namespace Challenges.UI
                 {
                     if (Challenge.isOpen)
                     {
-                        System.DateTime Last = System.DateTime.Parse(Challenge.LastPlayed);
+                        System.DateTime Last;
+                        if (!System.DateTime.TryParseExact(Challenge.LastPlayed, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out Last))
+                        {
+                            Last = System.DateTime.Parse(Challenge.LastPlayed);
+                        }
                         System.DateTime TimeAfterLastPlayed = Last.AddSeconds(1200);
                         if (System.DateTime.UtcNow > TimeAfterLastPlayed)
                         {
