@@ -144,8 +144,9 @@ namespace PrizeSpin
             }
 
             // LoadingTimer states: positive means a video request is pending and the button is
-            // hidden. Zero means idle. Negative means the request ended and the button comes back.
-            // Only values above -1000 also show the "not available" message.
+            // hidden. Zero means idle. Negative means the request ended and the button comes back
+            // while a spin is unaffordable. Only values above -1000 also show the "not available"
+            // message.
             if (LoadingTimer < 0)
             {
                 if (LoadingTimer > -1000)
@@ -154,7 +155,7 @@ namespace PrizeSpin
                     StartSceneUIMain.Instance.MessageText.color = Color.red;
                 }
                 LoadingTimer = 0;
-                if (VideoButton.activeSelf == false)
+                if (VideoButton.activeSelf == false && ApplesValue < ApplesForSpin)
                 {
                     VideoButton.SetActive(true);
                 }
@@ -207,16 +208,17 @@ namespace PrizeSpin
                 return;
             }
 
-            // The cached value is checked first. The stored value is then re-read, so the
-            // deduction applies to the latest saved total.
-            if (ApplesValue < ApplesForSpin)
-            {
-                return;
-            }
-
+            // The stored value is re-read first, so the check and the deduction apply to the
+            // latest saved total.
             if (PlayerPrefs.HasKey("Apples"))
             {
                 ApplesValue = PlayerPrefs.GetInt("Apples");
+            }
+
+            if (ApplesValue < ApplesForSpin)
+            {
+                UpdateCounters();
+                return;
             }
 
             ApplesValue -= ApplesForSpin;

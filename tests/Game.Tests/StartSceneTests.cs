@@ -152,12 +152,18 @@ namespace Game.Tests
                 play.Do("click BuyBox0");
                 Assert.Equal("NOT ENOUGH APPLES.", play.Text("BoxShopMessage"));
 
-                PlayerPrefs.SetInt("Apples", 300);
-                play.Do("click BuyBox0");
-                Assert.Equal(50, play.Int("Apples"));
+                PlayerPrefs.SetInt("Apples", 290);
+                play.Do("click CloseBoxShop", "wait 0.5", "click PrizeSpin", "wait 0.5", "click ClosePrizeSpin", "wait 0.5");
+                play.Do("click BoxShopButton", "wait 0.5", "click BuyBox0");
+                Assert.Equal(40, play.Int("Apples"));
 
                 play.Do("click CloseBoxShop", "wait 0.5");
                 Assert.False(play.Session.Click("BuyBox0"));
+
+                // The prize spin, opened before the purchase, spins only for the apples left.
+                play.Do("click PrizeSpin", "wait 0.5", "click Spin", "wait 0.5");
+                Assert.Equal(40, play.Int("Apples"));
+                Assert.True(play.Shown("SpinVideo"));
             }
         }
 
