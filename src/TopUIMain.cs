@@ -191,6 +191,9 @@ public class TopUIMain : MonoBehaviour {
 		{
 			PlayerPrefs.SetInt("BestScore", CurrentScore);
 			BestScoreText.text = CurrentScore.ToString();
+			ScoreLabelState = States.State1;
+
+			AchievementsMain.PostingScore(CurrentScore);
 		}
 
 		//FullScore

@@ -55,7 +55,8 @@ namespace Apples
 
         public void ClearActiveApples()
         {
-            for (int i = 0; i < ActiveApples.Count; i++)
+            // Walks backwards, since Disable removes the current entry from the list.
+            for (int i = ActiveApples.Count - 1; i >= 0; i--)
             {
                 ActiveApples[i].ThisTrans.SetParent(null);
                 // Hit ones are left to break apart; others begin hiding and leave the active list.

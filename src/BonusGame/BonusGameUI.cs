@@ -296,9 +296,11 @@ namespace BonusGame
             {
                 return;
             }
-            // Runs only while the front dagger is away from the launch slot. The front one moves
-            // into that slot; the others line up 60 units apart leftward, 100 units below it.
-            if(Daggers[0].ThisTrans.anchoredPosition != StartPos || Daggers[0].ThisTrans.sizeDelta != StartSize)
+            // Runs only while the front dagger is away from the launch slot, or the next one from
+            // its place. The front one moves into that slot; the others line up 60 units apart
+            // leftward, 100 units below it.
+            if(Daggers[0].ThisTrans.anchoredPosition != StartPos || Daggers[0].ThisTrans.sizeDelta != StartSize
+                || Daggers.Count > 1 && Daggers[1].ThisTrans.anchoredPosition != new Vector2(StartPos.x - 60, StartPos.y - 100))
             {
                 for (int d = 0; d < Daggers.Count; d++)
                 {

@@ -36,6 +36,7 @@ namespace MainCamera
 				// therefore takes about 57 frames, roughly one second.
 				if (Mathf.Abs(Camera.main.orthographicSize - TargetSize) <= 0.001f)
 				{
+					Focus = false;
 					StartSceneUIMain.Instance.PlayGame();
 				}
 			}
