@@ -99,13 +99,7 @@ namespace Challenges
         {
             if (Data.ChallengesDic.ContainsKey(Type))
             {
-                // LastPlayed is written in the round-trip ("o") format, which reads the same under
-                // any culture; a value saved earlier under the current culture is parsed with it.
-                System.DateTime Last;
-                if (!System.DateTime.TryParseExact(Data.ChallengesDic[Type].LastPlayed, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out Last))
-                {
-                    Last = System.DateTime.Parse(Data.ChallengesDic[Type].LastPlayed);
-                }
+                System.DateTime Last = Data.ChallengesDic[Type].LastPlayedTime();
                 System.DateTime TimeAfterLastPlayed = Last.AddSeconds(1200);
                 if (System.DateTime.UtcNow > TimeAfterLastPlayed)
                 {

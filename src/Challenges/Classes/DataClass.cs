@@ -44,6 +44,20 @@ namespace Challenges.Classes
 
                 LastPlayed = Base.ToString("o");
             }
+
+            /// <summary>
+            /// LastPlayed is written in the round-trip ("o") format, which reads the same under any
+            /// culture; a value saved earlier under the current culture is parsed with it.
+            /// </summary>
+            public System.DateTime LastPlayedTime()
+            {
+                System.DateTime Last;
+                if (!System.DateTime.TryParseExact(LastPlayed, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out Last))
+                {
+                    Last = System.DateTime.Parse(LastPlayed);
+                }
+                return Last;
+            }
         }
     }
 }

@@ -69,11 +69,7 @@ namespace Challenges.UI
                 {
                     if (Challenge.isOpen)
                     {
-                        System.DateTime Last;
-                        if (!System.DateTime.TryParseExact(Challenge.LastPlayed, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out Last))
-                        {
-                            Last = System.DateTime.Parse(Challenge.LastPlayed);
-                        }
+                        System.DateTime Last = Challenge.LastPlayedTime();
                         System.DateTime TimeAfterLastPlayed = Last.AddSeconds(1200);
                         if (System.DateTime.UtcNow > TimeAfterLastPlayed)
                         {
