@@ -352,15 +352,15 @@ public class StartSceneUIMain : MonoBehaviour
     public void RewardForVideo(int state)
     {
         // States come from ADSMain: 0 rewarded, 1 closed, 2 request failed.
-        if (state == 0) //Rewarded
+        if (state == (int)ADSMain.RewardedState.Rewarded)
         {
             LoadAdTimer = -1000;
         }
-        else if (state == 1) //Closed
+        else if (state == (int)ADSMain.RewardedState.Closed)
         {
             LoadAdTimer = -1000;
         }
-        else if (state == 2) //Request failed
+        else if (state == (int)ADSMain.RewardedState.Failed)
         {
             LoadAdTimer = -1f;
         }
@@ -552,7 +552,7 @@ public class StartSceneUIMain : MonoBehaviour
     /// <param name="state"></param>
     public void ApplesRewardedVideo(int state)
     {
-        if (state == 0) //Rewarded
+        if (state == (int)ADSMain.RewardedState.Rewarded)
         {
             LoadAdTimer = -1000;
             BonusGameMain.ApplesRewardedVideo(state);
@@ -561,7 +561,7 @@ public class StartSceneUIMain : MonoBehaviour
             EventValue.Add("ApplesRateVideo", "Rewarded");
             AppMetrica.Instance.ReportEvent("InGame", EventValue);
         }
-        else if (state == 1) //Closed
+        else if (state == (int)ADSMain.RewardedState.Closed)
         {
             LoadAdTimer = -1000;
 

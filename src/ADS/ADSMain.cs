@@ -185,7 +185,7 @@ namespace ADS
             ValuePara.Add("Rewarded", "Rewarded");
             AppMetrica.Instance.ReportEvent("ADS", ValuePara);
             if (DelegateForVideo != null)
-                DelegateForVideo(0);
+                DelegateForVideo((int)RewardedState.Rewarded);
         }
 
         public static void HandleRewardBasedVideoClosed(object sender, EventArgs args)
@@ -194,7 +194,7 @@ namespace ADS
             ValuePara.Add("Rewarded", "Closed");
             AppMetrica.Instance.ReportEvent("ADS", ValuePara);
             if (DelegateForVideo != null)
-                DelegateForVideo(1);
+                DelegateForVideo((int)RewardedState.Closed);
         }
 
         public static void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -206,7 +206,7 @@ namespace ADS
             // caller. The pending show is dropped so a later successful preload does not pop up
             // unexpectedly.
             if (DelegateForVideo != null && ShowRewardedAfterLoad)
-                DelegateForVideo(2);
+                DelegateForVideo((int)RewardedState.Failed);
             ShowRewardedAfterLoad = false;
         }
 

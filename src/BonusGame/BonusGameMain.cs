@@ -93,7 +93,7 @@ namespace BonusGame
         public static void ApplesRewardedVideo(int state)
         {
             // Only a rewarded state counts; close and failure callbacks leave the count unchanged.
-            if(state == 0 && Data.ApplesBonus < 3)
+            if(state == (int)ADS.ADSMain.RewardedState.Rewarded && Data.ApplesBonus < 3)
             {
                 Data.ApplesBonus += 1;
                 Data.LastApplesVideo = System.DateTime.UtcNow.ToString();

@@ -138,7 +138,7 @@ namespace Challenges
         /// </summary>
         public static void ActiveChallengeVideo(int state)
         {
-            if (state == 0)
+            if (state == (int)ADS.ADSMain.RewardedState.Rewarded)
             {
                 Dictionary<string, object> Params = new Dictionary<string, object>();
                 Params.Add("VideoRewarded", SaveTypeForVideo.ToString());
@@ -154,14 +154,14 @@ namespace Challenges
                 }
                 UI.LoadAdTimer = -1000;
             }
-            else if (state == 1)
+            else if (state == (int)ADS.ADSMain.RewardedState.Closed)
             {
                 Dictionary<string, object> Params = new Dictionary<string, object>();
                 Params.Add("VideoClosed", SaveTypeForVideo.ToString());
                 AppMetrica.Instance.ReportEvent("Challenges", Params);
                 UI.LoadAdTimer = -1000;
             }
-            else if (state == 2)
+            else if (state == (int)ADS.ADSMain.RewardedState.Failed)
             {
                 Dictionary<string, object> Params = new Dictionary<string, object>();
                 Params.Add("VideoFailed", SaveTypeForVideo.ToString());

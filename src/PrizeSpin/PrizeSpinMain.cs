@@ -410,7 +410,7 @@ namespace PrizeSpin
         /// </summary>
         public void RewardedVideoResponse(int state)
         {
-            if (state == 0)
+            if (state == (int)ADS.ADSMain.RewardedState.Rewarded)
             {
                 LoadingTimer = -1000;
                 // A missing key reads as 0, so the reward still lands on a fresh profile.
@@ -431,7 +431,7 @@ namespace PrizeSpin
                 AppMetrica.Instance.ReportEvent("PrizeSpin", Param);
             }
             else
-            if (state == 1)
+            if (state == (int)ADS.ADSMain.RewardedState.Closed)
             {
                 LoadingTimer = -1000;
 

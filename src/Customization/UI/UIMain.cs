@@ -162,7 +162,7 @@ namespace Customization.UI
         /// </summary>
         public void RewardedVideoResponse(int state) 
         {
-            if(state == 0)
+            if(state == (int)ADSMain.RewardedState.Rewarded)
             {
                 LoadingTimer = -1000;
                 //plus apples
@@ -180,7 +180,7 @@ namespace Customization.UI
                     MetricaParams.Add("RewardedVideo", "Rewarded");
                     AppMetrica.Instance.ReportEvent("Customization", MetricaParams);
             }
-            else if(state == 1)
+            else if(state == (int)ADSMain.RewardedState.Closed)
             {
                 LoadingTimer = -1000;
                 //метрика
