@@ -95,14 +95,13 @@ public class SinglePong : MonoBehaviour {
 
         if (Rigid.velocity != Vector2.zero)
         {
-            // 57.29578 turns radians into degrees. The -90 aligns the sprite's up axis, so a
-            // velocity of (0, 1) gives 90 - 90 = 0.
-            float newRot = (Mathf.Atan2(Rigid.velocity.y, Rigid.velocity.x) * 57.29578f) - 90;
+            // The -90 aligns the sprite's up axis, so a velocity of (0, 1) gives 90 - 90 = 0.
+            float newRot = (Mathf.Atan2(Rigid.velocity.y, Rigid.velocity.x) * Mathf.Rad2Deg) - 90;
             RotateTowards(Quaternion.Lerp(SpriteTrans.rotation, Quaternion.Euler(0, 0, newRot), Time.deltaTime*15));
         }
         else if (PongScript.Instance.TargetDirection != Vector3.zero)
         {
-            float newRot = (Mathf.Atan2(PongScript.Instance.TargetDirection.y, PongScript.Instance.TargetDirection.x) * 57.29578f) - 90;
+            float newRot = (Mathf.Atan2(PongScript.Instance.TargetDirection.y, PongScript.Instance.TargetDirection.x) * Mathf.Rad2Deg) - 90;
             RotateTowards(Quaternion.Lerp(SpriteTrans.rotation, Quaternion.Euler(0, 0, newRot), Time.deltaTime*15));
         }
         else if (ReturnToZeroRotation <= 0)
@@ -177,7 +176,7 @@ public class SinglePong : MonoBehaviour {
         if (LaunchCaunter > 2)
             LaunchCaunter = 0;
 
-        var newRot = (Mathf.Atan2(newDirection.y, newDirection.x) * 57.29578f) - 90;
+        var newRot = (Mathf.Atan2(newDirection.y, newDirection.x) * Mathf.Rad2Deg) - 90;
         RotateTowards(Quaternion.Euler(0, 0, newRot));
 
         BouncesCounter = 0;

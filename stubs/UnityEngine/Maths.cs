@@ -164,6 +164,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
+        public const float Rad2Deg = 57.29578f;
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
