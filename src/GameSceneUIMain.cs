@@ -143,7 +143,7 @@ public class GameSceneUIMain : MonoBehaviour
 		}
 		else
 		{
-			DisableMessage = (GameObject)GameObject.Instantiate(MessagePrefab, MessagePrefab.transform.position, MessagePrefab.transform.rotation);
+			DisableMessage = GameObject.Instantiate(MessagePrefab, MessagePrefab.transform.position, MessagePrefab.transform.rotation);
 		}
 
 		//parent

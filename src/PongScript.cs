@@ -192,7 +192,7 @@ public class PongScript : MonoBehaviour
     {
         // Pongs added by grav calls fall at gravity 5 as triggers, so OnTriggerEnter2D handles
         // their landing.
-        GameObject obj = Instantiate(PongPrefab, pos, transform.rotation) as GameObject;
+        GameObject obj = Instantiate(PongPrefab, pos, transform.rotation);
 
         var script = obj.GetComponent<SinglePong>();
 

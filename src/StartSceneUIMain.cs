@@ -391,7 +391,7 @@ public class StartSceneUIMain : MonoBehaviour
             // Builds the rating window under this canvas the first time; later calls reuse the
             // existing instance.
             GameObject RateAppPrefab = ResourcesLoader.Loader.Load("UI/RateApp", typeof(GameObject)) as GameObject;
-            GameObject newRateApp = Instantiate(RateAppPrefab) as GameObject;
+            GameObject newRateApp = Instantiate(RateAppPrefab);
             newRateApp.transform.SetParent(transform);
             newRateApp.transform.localScale = Vector3.one;
             newRateApp.transform.SetAsLastSibling();
@@ -418,7 +418,7 @@ public class StartSceneUIMain : MonoBehaviour
         if (UIMain.Instance == null)
         {
             GameObject CustomizationPrefab = ResourcesLoader.Loader.Load("UI/Customization", typeof(GameObject)) as GameObject;
-            GameObject newCustomization = Instantiate(CustomizationPrefab) as GameObject;
+            GameObject newCustomization = Instantiate(CustomizationPrefab);
             newCustomization.transform.SetParent(transform);
             newCustomization.transform.localScale = Vector3.one;
             newCustomization.transform.SetAsLastSibling();
@@ -611,7 +611,7 @@ public class StartSceneUIMain : MonoBehaviour
         else
         {
             GameObject SettingsPrefab = ResourcesLoader.Loader.Load("UI/Settings", typeof(GameObject)) as GameObject;
-            GameObject newSettings = Instantiate(SettingsPrefab) as GameObject;
+            GameObject newSettings = Instantiate(SettingsPrefab);
             newSettings.transform.SetParent(transform);
             newSettings.transform.localScale = Vector3.one;
             newSettings.transform.SetAsLastSibling();
@@ -628,7 +628,7 @@ public class StartSceneUIMain : MonoBehaviour
             if (CustomAds.Instance == null)
             {
                 GameObject MiniWindowPrefab = ResourcesLoader.Loader.Load("UI/CustomAds", typeof(GameObject)) as GameObject;
-                GameObject newGameObject = Instantiate(MiniWindowPrefab) as GameObject;
+                GameObject newGameObject = Instantiate(MiniWindowPrefab);
                 newGameObject.transform.SetParent(transform);
                 newGameObject.transform.localScale = Vector3.one;
                 newGameObject.transform.SetAsLastSibling();

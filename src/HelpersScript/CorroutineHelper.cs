@@ -16,11 +16,11 @@ namespace HelpersScript
 
 			if (!InSeconds)
 			{
-				result = Mathf.RoundToInt((float)frameRate / times);// 60 / 5 =  // скипает [times] раз в секунду
+				result = Mathf.RoundToInt(frameRate / times);// 60 / 5 =  // скипает [times] раз в секунду
 			}
 			if (InSeconds)
 			{
-				result = Mathf.RoundToInt((float)frameRate * times);// 60 * 5 =  // скипает раз в [times] секунд
+				result = Mathf.RoundToInt(frameRate * times);// 60 * 5 =  // скипает раз в [times] секунд
 			}
 
 			if (result < 1)

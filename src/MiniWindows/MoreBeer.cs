@@ -55,7 +55,7 @@ namespace MiniWindows
 			if (!Instance)
 			{
 				GameObject LoadPrefab = Loader.Load("UI/MoreBeer", typeof(GameObject)) as GameObject;
-				GameObject NewWindow = GameObject.Instantiate(LoadPrefab) as GameObject;
+				GameObject NewWindow = GameObject.Instantiate(LoadPrefab);
 				NewWindow.transform.SetParent(parent);
 				// SetParent keeps the world scale, so it is reset. Last sibling draws the window
 				// above its siblings.
