@@ -323,8 +323,7 @@ public class SinglePong : MonoBehaviour {
             {
                 if (Sprite.sprite.name != "Type" + CustomizationMain.Data.Daggers[i].id)
                 {
-                    var obj = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
-                    Sprite.sprite = obj;
+                    Sprite.sprite = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
                 }
                 break;
             }

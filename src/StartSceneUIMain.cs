@@ -455,8 +455,7 @@ public class StartSceneUIMain : MonoBehaviour
                 // the first selected dagger counts.
                 if (DaggerSprite.sprite.name != "Type" + CustomizationMain.Data.Daggers[i].id)
                 {
-                    Sprite sprite = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
-                    DaggerSprite.sprite = sprite;
+                    DaggerSprite.sprite = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
                 }
                 break;
             }
@@ -469,15 +468,13 @@ public class StartSceneUIMain : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("Apples"))
         {
-            int maxapples = PlayerPrefs.GetInt("Apples");
-            ApplesCounter.text = maxapples.ToString();
+            ApplesCounter.text = PlayerPrefs.GetInt("Apples").ToString();
         }
         else ApplesCounter.text = "0";
 
         if (PlayerPrefs.HasKey("BestScore"))
         {
-            int maxScore = PlayerPrefs.GetInt("BestScore");
-            BestScoreCounter.text = maxScore.ToString();
+            BestScoreCounter.text = PlayerPrefs.GetInt("BestScore").ToString();
         }
         else BestScoreCounter.text = "0";
 

@@ -290,8 +290,7 @@ public class TopUIMain : MonoBehaviour {
                     // dagger is selected, the sprite is left as it is.
                     if (PauseDagger.sprite.name != "Type" + CustomizationMain.Data.Daggers[i].id)
                     {
-                        Sprite sprite = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
-                        PauseDagger.sprite = sprite;
+                        PauseDagger.sprite = ResourcesLoader.Loader.Load("Textures/Pongs/Type" + CustomizationMain.Data.Daggers[i].id, typeof(Sprite)) as Sprite;
                         DaggerSprite = CustomizationMain.Data.Daggers[i].id;
                     }
                     break;

@@ -39,9 +39,8 @@ namespace BonusGame
 
         public static int ExtraBonus(int type)
         {
-            int count = 0;
             // Random 1 to 3; currency type 0 gives 10 to 30, type 1 gives 3 to 9.
-            count = UnityEngine.Random.Range(1, 4);
+            int count = UnityEngine.Random.Range(1, 4);
             
             int currentCount = 0;
             if (type == 0)

@@ -24,12 +24,10 @@ namespace ResourcesLoader
             {
                 if (type == typeof(Sprite))
                 {
-                    Sprite Spr = Resources.Load<Sprite>(res);
-                    return Spr;
+                    return Resources.Load<Sprite>(res);
                 }
 
-                Asset = Resources.Load(res, type);
-                return Asset;
+                return Resources.Load(res, type);
             }
             else
             {

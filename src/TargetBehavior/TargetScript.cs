@@ -249,8 +249,6 @@ namespace TargetBehavior
             TargetsMain.Instance.SetNewTarget();
             CurrentState = States.Hide;
 
-            // Expects the first collider to be a BoxCollider2D; the value is not used below.
-            float ColliderSize = ((BoxCollider2D)Colliders[0]).size.x; 
             float HitDistance = Vector2.Distance(point, ThisTrans.position);
 
             // Score is 1, plus the bounce count, plus the nice-shot streak for hits within 2 units

@@ -40,9 +40,7 @@ namespace Challenges.Classes
             {
                 Level = 1;
 
-                System.DateTime Base = System.DateTime.MinValue;
-
-                LastPlayed = Base.ToString("o");
+                LastPlayed = System.DateTime.MinValue.ToString("o");
             }
 
             /// <summary>
