@@ -203,9 +203,9 @@ public class SinglePong : MonoBehaviour {
                 // Sticking depends on the angle between the target and the blade. A difference
                 // between 50 and 310 degrees only sparks and bounces, skipping the landing and
                 // TargetHit.
-                float shit = Math.Abs(col.transform.rotation.eulerAngles.z - SpriteTrans.rotation.eulerAngles.z);
+                float angleDifference = Math.Abs(col.transform.rotation.eulerAngles.z - SpriteTrans.rotation.eulerAngles.z);
 
-                if (shit > 50 && shit < 310)
+                if (angleDifference > 50 && angleDifference < 310)
                 {
                     CastSparks(col.contacts[0].point);
                     AudioMain.Instance.PlaySound("Blade" + UnityEngine.Random.Range(1, 4));

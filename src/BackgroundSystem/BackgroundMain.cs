@@ -26,21 +26,21 @@ namespace BackgroundSystem
         public void LoadBackground()
         {
             // Theme id 0 is used when no theme is marked selected.
-            int a = 0;
+            int selectedId = 0;
 
             for (int i = 0; i < Customization.CustomizationMain.Data.Themes.Count; i++)
             {
                 if (Customization.CustomizationMain.Data.Themes[i].selected)
                 {
-                    a = Customization.CustomizationMain.Data.Themes[i].id;
+                    selectedId = Customization.CustomizationMain.Data.Themes[i].id;
                     break;
                 }
             }
 
             // An empty holder is rebuilt even when the id matches, as after a scene reload.
-            if (CurrentBackground != a || transform.childCount == 0)
+            if (CurrentBackground != selectedId || transform.childCount == 0)
             {
-                InstanceBackground(a);
+                InstanceBackground(selectedId);
             }
         }
 

@@ -325,20 +325,20 @@ namespace BonusGame
         /// </summary>
         public void BonusPrizePerShot()
         {
-            int i = 0;
-            int j = UnityEngine.Random.Range(3, 11);
+            int type = 0;
+            int count = UnityEngine.Random.Range(3, 11);
             if (UnityEngine.Random.Range(0, 6) == 1)
             {
-                i = 1;
-                j = UnityEngine.Random.Range(1, 3);
+                type = 1;
+                count = UnityEngine.Random.Range(1, 3);
             }
             // The burst is set on the template before it is copied, so the clone shows one
             // particle per unit won.
-            Particles[i].transform.GetChild(0).GetComponent<ParticleSystem>().emission.SetBurst(0, new ParticleSystem.Burst(0, (short)j, (short)j));
-            GameObject m = Instantiate(BonusGameMain.UI.Particles[i], BonusGameMain.UI.Particles[i].transform.position, BonusGameMain.UI.Particles[i].transform.rotation);
+            Particles[type].transform.GetChild(0).GetComponent<ParticleSystem>().emission.SetBurst(0, new ParticleSystem.Burst(0, (short)count, (short)count));
+            GameObject m = Instantiate(BonusGameMain.UI.Particles[type], BonusGameMain.UI.Particles[type].transform.position, BonusGameMain.UI.Particles[type].transform.rotation);
             m.transform.SetParent(BonusGameMain.UI.transform);
             m.SetActive(true);
-            if (i == 0)
+            if (type == 0)
             {
                 // The stored total is read again before adding, so gains made elsewhere since the
                 // last read are not overwritten.
@@ -346,16 +346,16 @@ namespace BonusGame
                 {
                     ApplesValue = PlayerPrefs.GetInt("Apples");
                 }
-                ApplesValue += j;
+                ApplesValue += count;
                 PlayerPrefs.SetInt("Apples", (int)ApplesValue);
             }
-            if (i == 1)
+            if (type == 1)
             {
                 if (PlayerPrefs.HasKey("Beer"))
                 {
                     BeerValue = PlayerPrefs.GetInt("Beer");
                 }
-                BeerValue += j;
+                BeerValue += count;
                 PlayerPrefs.SetInt("Beer", (int)BeerValue);
             }
             UpdateCounters();

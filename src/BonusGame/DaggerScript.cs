@@ -109,7 +109,7 @@ namespace BonusGame
             }
         }
 
-        void ExtraBonusShot(GameObject col)
+        void ExtraBonusShot(GameObject bonus)
         {
             if (CurrentState == State.Wait)
             {
@@ -117,27 +117,26 @@ namespace BonusGame
             }
             if (CurrentState == State.Launch)
             {
-                GameObject main = col;
                 // Bonuses are told apart by GameObject name, so the objects must be named exactly
                 // "Apple" or "Beer"; any other name only gets knocked loose.
-                if (main.name == "Apple")
+                if (bonus.name == "Apple")
                 {
                     ParticleSystem.EmissionModule E = BonusGameMain.UI.Particles[0].transform.GetChild(0).GetComponent<ParticleSystem>().emission;
-                    int i = BonusGameMain.ExtraBonus(0);
-                    E.SetBurst(0, new ParticleSystem.Burst(0, (short)i, (short)i));
-                    GameObject m = Instantiate(BonusGameMain.UI.Particles[0], main.transform.position, main.transform.rotation);
+                    int count = BonusGameMain.ExtraBonus(0);
+                    E.SetBurst(0, new ParticleSystem.Burst(0, (short)count, (short)count));
+                    GameObject m = Instantiate(BonusGameMain.UI.Particles[0], bonus.transform.position, bonus.transform.rotation);
                     m.transform.SetParent(BonusGameMain.UI.transform);
                     m.SetActive(true);
-                }else if(main.name == "Beer")
+                }else if(bonus.name == "Beer")
                 {
                     ParticleSystem.EmissionModule E = BonusGameMain.UI.Particles[1].transform.GetChild(0).GetComponent<ParticleSystem>().emission;
-                    int i = BonusGameMain.ExtraBonus(1);
-                    E.SetBurst(0, new ParticleSystem.Burst(0, (short)i, (short)i));
-                    GameObject m = Instantiate(BonusGameMain.UI.Particles[1], main.transform.position, main.transform.rotation);
+                    int count = BonusGameMain.ExtraBonus(1);
+                    E.SetBurst(0, new ParticleSystem.Burst(0, (short)count, (short)count));
+                    GameObject m = Instantiate(BonusGameMain.UI.Particles[1], bonus.transform.position, bonus.transform.rotation);
                     m.transform.SetParent(BonusGameMain.UI.transform);
                     m.SetActive(true);
                 }
-                Rigidbody2D R = main.GetComponent<Rigidbody2D>();
+                Rigidbody2D R = bonus.GetComponent<Rigidbody2D>();
                 R.freezeRotation = false;
                 R.constraints = RigidbodyConstraints2D.None;
                 R.gravityScale = 15;

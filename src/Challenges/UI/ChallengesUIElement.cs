@@ -82,17 +82,17 @@ namespace Challenges.UI
                             CloseByTimer.alpha = 1;
                             // Only Minutes and Seconds are shown, which is enough because the
                             // remaining time is never more than 20 minutes.
-                            System.TimeSpan TimeElupsed = TimeAfterLastPlayed.Subtract(System.DateTime.UtcNow);
-                            string minutes = TimeElupsed.Minutes.ToString();
-                            if (TimeElupsed.Minutes < 10)
+                            System.TimeSpan TimeLeft = TimeAfterLastPlayed.Subtract(System.DateTime.UtcNow);
+                            string minutes = TimeLeft.Minutes.ToString();
+                            if (TimeLeft.Minutes < 10)
                             {
-                                minutes = "0" + TimeElupsed.Minutes;
+                                minutes = "0" + TimeLeft.Minutes;
                             }
 
-                            string seconds = TimeElupsed.Seconds.ToString();
-                            if (TimeElupsed.Seconds < 10)
+                            string seconds = TimeLeft.Seconds.ToString();
+                            if (TimeLeft.Seconds < 10)
                             {
-                                seconds = "0" + TimeElupsed.Seconds;
+                                seconds = "0" + TimeLeft.Seconds;
                             }
 
                             Timer.text = minutes + ":" + seconds;
